@@ -45,10 +45,11 @@ namespace Meltazo
         {
             Util.PrintDebug("EventMonitor Receive: " + eventInfo.eventData.callbackParam.featureId + " + " + eventInfo.eventData.callbackParam.paramId.ToString("X"));
 
-            // The field is read twice here, so a listener removed on another thread between the
-            // check and the call can leave it null; copying it to a local first closes that gap.
-            if( this.callbackHandler != null )
-                this.callbackHandler(eventInfo);
+            // The field is copied to a local and read once, so a listener removed on another
+            // thread between the check and the call cannot leave it null.
+            EventCallbackHandler handler = this.callbackHandler;
+            if( handler != null )
+                handler(eventInfo);
 
             Util.PrintDebug("EventMonitor finish: " + eventInfo.eventData.callbackParam.featureId + " + " + eventInfo.eventData.callbackParam.paramId.ToString("X"));
         }

@@ -1,0 +1,10 @@
+namespace Meltazo
+{
+    static class Util
+    {
+        public static void PrintDebug(string szMessage)
+        {
+            System.Diagnostics.Debug.WriteLine(szMessage);
+        }
+    }
+}
