@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
 using CTSoundCore;
 
@@ -13,31 +14,31 @@ namespace Meltazo
         {
             add
             {
-                EventCallbackHandler handler2;
-                EventCallbackHandler callbackHandler1 = this.callbackHandler;
+                EventCallbackHandler expectedHandler;
+                EventCallbackHandler currentHandler = this.callbackHandler;
                 do
                 {
-                    handler2 = callbackHandler1;
-                    EventCallbackHandler handler3 = (EventCallbackHandler)System.Delegate.Combine(handler2, value);
+                    expectedHandler = currentHandler;
+                    EventCallbackHandler combinedHandler = (EventCallbackHandler)Delegate.Combine(expectedHandler, value);
                     // CompareExchange publishes the combined delegate only if no other thread
                     // changed the field since it was read; otherwise the loop retries with the
                     // newer value, so concurrent subscriptions are never lost.
-                    callbackHandler1 = System.Threading.Interlocked.CompareExchange<EventCallbackHandler>(ref this.callbackHandler, handler3, handler2);
+                    currentHandler = Interlocked.CompareExchange(ref this.callbackHandler, combinedHandler, expectedHandler);
                 }
-                while (callbackHandler1 != handler2);
+                while (currentHandler != expectedHandler);
             }
             remove
             {
-                EventCallbackHandler handler2;
-                EventCallbackHandler callbackHandler1 = this.callbackHandler;
+                EventCallbackHandler expectedHandler;
+                EventCallbackHandler currentHandler = this.callbackHandler;
                 do
                 {
-                    handler2 = callbackHandler1;
+                    expectedHandler = currentHandler;
                     // Delegate.Remove returns a new list and leaves the current one intact, so a
                     // handler already running keeps the invocation list it started with.
-                    EventCallbackHandler handler3 = (EventCallbackHandler)System.Delegate.Remove(handler2, value);
-                    callbackHandler1 = System.Threading.Interlocked.CompareExchange<EventCallbackHandler>(ref this.callbackHandler, handler3, handler2);
-                } while (callbackHandler1 != handler2);
+                    EventCallbackHandler remainingHandler = (EventCallbackHandler)Delegate.Remove(expectedHandler, value);
+                    currentHandler = Interlocked.CompareExchange(ref this.callbackHandler, remainingHandler, expectedHandler);
+                } while (currentHandler != expectedHandler);
             }
         } 
 
